@@ -1,0 +1,12 @@
+namespace ImuLib
+
+{
+    /// <summary>
+    /// Counter format choices; FormatSampling is zero, FormatReset is one.
+    /// </summary>
+    public enum LogCountFormat
+    {
+        FormatSampling,
+        FormatReset
+    }
+}

@@ -1,0 +1,12 @@
+namespace ImuLib
+
+{
+    /// <summary>
+    /// Logged unit choice: raw Digit or Scale, with Digit as zero.
+    /// </summary>
+    public enum LogUnitType
+    {
+        Digit,
+        Scale
+    }
+}
