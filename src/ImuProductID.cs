@@ -26,6 +26,7 @@ namespace ImuLib
         ID_G370PDT0,
         ID_G570PR20,
         ID_G355QDG0,
+        ID_H4480BB_0806,
         ID_Unknown = -1,
         ID_Timeout = -2
     }

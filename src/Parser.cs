@@ -482,7 +482,7 @@ namespace ImuLib
             temp[index++] = string.Format(_cult, "{0:D}", _samplingCounter);
             temp[index++] = string.Format(_cult, "{0:F4}", (double)_intervalCounter / MAX_SPS);
 
-            if (unit == LogUnitType.Decimal)
+            if (unit == LogUnitType.Digit)
             {
                 temp[index++] = string.Format(_cult, "{0:D}", Sens.GXDec);
                 temp[index++] = string.Format(_cult, "{0:D}", Sens.GYDec);
@@ -514,7 +514,7 @@ namespace ImuLib
             {
                 if (ProductInfo.IsAngleOutput)
                 {
-                    if (unit == LogUnitType.Decimal)
+                    if (unit == LogUnitType.Digit)
                     {
                         if (ProductInfo.IsFormat32bitEuler)
                         {
@@ -546,7 +546,7 @@ namespace ImuLib
                 }
                 if (ProductInfo.IsQuaternionOutput)
                 {
-                    if (unit == LogUnitType.Decimal)
+                    if (unit == LogUnitType.Digit)
                     {
                         if (ProductInfo.IsFormat32bitEuler)
                         {
@@ -612,7 +612,7 @@ namespace ImuLib
             _samplingCounter++;
             temp[index++] = string.Format(_cult, "{0:D}", _samplingCounter);
             temp[index++] = string.Format(_cult, "{0:F4}", (double)_intervalCounter / MAX_SPS);
-            if (unit == LogUnitType.Decimal)
+            if (unit == LogUnitType.Digit)
             {
                 temp[index++] = string.Format(_cult, "{0}", NGStr);
                 temp[index++] = string.Format(_cult, "{0}", NGStr);

@@ -301,12 +301,12 @@ namespace ImuLib
                         }
                         else
                         {
-                            // Other bytes below 127 start a 4-byte reply only in Normal mode.
+                            // Other bytes below 127 start a 4-byte reply only in Configuration mode.
                             // Otherwise, and for 127 and above, each byte is its own 1-byte frame.
                             if (buf[offsetIndex] < 127)
                             {
-                                // to received rest of data (wStrBuf) on Normal Mode
-                                if (Mode == SerialReadMode.Normal)
+                                // to received rest of data (wStrBuf) on Configuration Mode
+                                if (Mode == SerialReadMode.Configuration)
                                 {
                                     byte2read = 4;
                                 }
