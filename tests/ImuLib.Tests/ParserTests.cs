@@ -49,10 +49,12 @@ namespace ImuLib.Tests
             return packet.ToArray();
         }
 
-        // Temperature 2100, gyro 90, -50, 0, accel 200, 0, 2004, then the counter.
+        // Temperature 2100, gyro 90, -50, 0, accel 200, 0, 2004.
+        const string Sensor = "0834 005A FFCE 0000 00C8 0000 07D4 ";
+
         static string Fields(int counter)
         {
-            return "0834 005A FFCE 0000 00C8 0000 07D4 " + counter.ToString("X4");
+            return Sensor + counter.ToString("X4");
         }
 
         static int Parse(Parser parser, byte[] packet)
@@ -119,7 +121,7 @@ namespace ImuLib.Tests
             Parser parser = Setup();
             AttitudeOn(format, LogEulerOutputModeType.ModeEulerAngle);
 
-            Assert.Equal(0, Parse(parser, Packet("0834 005A FFCE 0000 00C8 0000 07D4 " + attitude + " 0002")));
+            Assert.Equal(0, Parse(parser, Packet(Sensor + attitude + " 0002")));
             Assert.Equal(1.0, parser.Sens.Quaternion0Value, 9);
             Assert.Equal(-1.0, parser.Sens.Quaternion1Value, 9);
             Assert.Equal(0.5, parser.Sens.Quaternion2Value, 9);
@@ -128,7 +130,7 @@ namespace ImuLib.Tests
             Assert.Equal(-0.5 * 180 / Math.PI, parser.Sens.PitchValue, 9);
 
             IniCtrl._sectDisplay.UnitEuler = "rad";
-            Assert.Equal(0, Parse(parser, Packet("0834 005A FFCE 0000 00C8 0000 07D4 " + attitude + " 0004")));
+            Assert.Equal(0, Parse(parser, Packet(Sensor + attitude + " 0004")));
             Assert.Equal(0.25, parser.Sens.YawValue, 9);
         }
 
@@ -146,7 +148,7 @@ namespace ImuLib.Tests
             {
                 AttitudeOn(LogDataFormat.Format16Bit, mode);
             }
-            string fields = (gpio ? "0000 " : "") + "0834 005A FFCE 0000 00C8 0000 07D4 " + (gpio ? "ABCD " : "")
+            string fields = (gpio ? "0000 " : "") + Sensor + (gpio ? "ABCD " : "")
                 + (attitude ? "4000 4000 4000 4000 1000 1000 1000 " : "") + "0002";
             Assert.Equal(0, Parse(parser, Packet(fields, !gpio)));
 
