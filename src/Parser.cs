@@ -480,7 +480,7 @@ namespace ImuLib
             _intervalCounter += _interval;
             _samplingCounter++;
             temp[index++] = string.Format(_cult, "{0:D}", _samplingCounter);
-            temp[index++] = string.Format(_cult, "{0:F4}", (double)_intervalCounter / MAX_SPS);
+            temp[index++] = string.Format(_cult, "{0:F4}", _intervalCounter / MAX_SPS);
 
             if (unit == LogUnitType.Digit)
             {
@@ -611,7 +611,7 @@ namespace ImuLib
             _intervalCounter += _interval;
             _samplingCounter++;
             temp[index++] = string.Format(_cult, "{0:D}", _samplingCounter);
-            temp[index++] = string.Format(_cult, "{0:F4}", (double)_intervalCounter / MAX_SPS);
+            temp[index++] = string.Format(_cult, "{0:F4}", _intervalCounter / MAX_SPS);
             if (unit == LogUnitType.Digit)
             {
                 temp[index++] = string.Format(_cult, "{0}", NGStr);

@@ -189,7 +189,9 @@ namespace ImuLib.Tests
             byte[] bad = Packet(Fields(2));
             bad[bad.Length - 2] ^= 1;
             Assert.Equal(1, Parse(parser, bad));
-            Assert.EndsWith(",NG", parser.JoinStrings(LogUnitType.Digit));
+            string first = parser.JoinStrings(LogUnitType.Digit);
+            Assert.StartsWith("1,0.0000,", first);
+            Assert.EndsWith(",NG", first);
 
             // Counter 2 to 8 at a step of 2: two packets lost.
             Assert.Equal(1, Parse(parser, Packet(Fields(8))));
@@ -198,6 +200,7 @@ namespace ImuLib.Tests
             {
                 string[] row = parser.ErrorStrings(LogUnitType.Scale).Split(',');
                 Assert.Equal(14, row.Length);
+                Assert.Equal(new[] { $"{i + 2}", $"0.00{i + 1}0" }, row.Take(2));
                 Assert.All(row.Skip(2), cell => Assert.Equal("NG", cell));
             }
             Assert.Equal(0, parser.LostDataCounter);
