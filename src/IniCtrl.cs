@@ -404,12 +404,10 @@ namespace ImuLib
             // Gyro Scalar Factor
             double _dTmp;
 
-            // The default is formatted with the current culture, and TryParse below also uses the
-            // current culture. Save writes with the invariant culture, though. For example, under
-            // a culture whose decimal separator is a comma, a saved "0.0151" is read back with
-            // that culture's rules.
-            _temp = GetProfileString(_section, "Gyro_SF", _targetClass.Def_Gyro_SF.ToString());
-            if (double.TryParse(_temp, out _dTmp))
+            // The default is formatted and the value parsed with the invariant culture, as Save
+            // writes them, so a saved "0.0151" reads back the same under any current culture.
+            _temp = GetProfileString(_section, "Gyro_SF", _targetClass.Def_Gyro_SF.ToString(_cult));
+            if (double.TryParse(_temp, _cult, out _dTmp))
             {
                 _targetClass.Gyro_SF = _dTmp;
             }
@@ -419,8 +417,8 @@ namespace ImuLib
             }
 
             // Accl Scalar Factor
-            _temp = GetProfileString(_section, "Accl_SF", _targetClass.Def_Accl_SF.ToString());
-            if (double.TryParse(_temp, out _dTmp))
+            _temp = GetProfileString(_section, "Accl_SF", _targetClass.Def_Accl_SF.ToString(_cult));
+            if (double.TryParse(_temp, _cult, out _dTmp))
             {
                 _targetClass.Accl_SF = _dTmp;
             }
@@ -430,8 +428,8 @@ namespace ImuLib
             }
 
             // Temp Scalar Factor
-            _temp = GetProfileString(_section, "Temp_SF", _targetClass.Def_Temp_SF.ToString());
-            if (double.TryParse(_temp, out _dTmp))
+            _temp = GetProfileString(_section, "Temp_SF", _targetClass.Def_Temp_SF.ToString(_cult));
+            if (double.TryParse(_temp, _cult, out _dTmp))
             {
                 _targetClass.Temp_SF = _dTmp;
             }
@@ -467,8 +465,8 @@ namespace ImuLib
             }
 
             // AcclRange
-            _temp = GetProfileString(_section, "Accl_Range", _targetClass.Def_Accl_Range.ToString());
-            if (double.TryParse(_temp, out _dTmp))
+            _temp = GetProfileString(_section, "Accl_Range", _targetClass.Def_Accl_Range.ToString(_cult));
+            if (double.TryParse(_temp, _cult, out _dTmp))
             {
                 _targetClass.Accl_Range = _dTmp;
             }
@@ -668,7 +666,8 @@ namespace ImuLib
             // SetSectionModelData forces Euler to disabled in memory for version 1 and 2 of this
             // product, and without this reload that forced value would be written back and
             // overwrite the user's stored setting. A value that does not parse falls back to
-            // Def_euler.
+            // Def_euler. The forced value is put back in memory after the write.
+            LogEnableDisableType _euler = _sectionMODEL_41.Euler;
             if((ProductInfo.ID == ImuProductID.ID_G370PDF0) && (ProductInfo.Version <= 2))
             {
                 short _p;
@@ -684,6 +683,7 @@ namespace ImuLib
             }
             // IMU File MODEL
             Write_SectionModel(Section.MODEL_41, ref _sectionMODEL_41);
+            _sectionMODEL_41.Euler = _euler;
 
             // IMU File MODEL
             Write_SectionModel(Section.MODEL_41_2, ref _sectionMODEL_41_2);

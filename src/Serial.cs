@@ -170,7 +170,7 @@ namespace ImuLib
                 byte[] send_by = by;
                 // Overwrites the third byte of the caller's array with 13 (carriage return),
                 // because send_by is the same array. Only the first 3 bytes are sent, and a
-                // shorter array throws inside the swallowing catch.
+                // shorter array, a closed port or a timeout throws to the caller.
                 send_by[2] = 13;
                 // One-millisecond pause before each send. WriteWaitZero is the same write without
                 // it.
@@ -178,8 +178,9 @@ namespace ImuLib
                 Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
                 _serialPort.Write(send_by, 0, 3);
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
+                throw;
             }
         }
 
@@ -192,8 +193,9 @@ namespace ImuLib
                 Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
                 _serialPort.Write(send_by, 0, 3);
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
+                throw;
             }
         }
         public void WriteProdSENYO(byte[] by)
@@ -206,8 +208,9 @@ namespace ImuLib
                 Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
                 _serialPort.Write(send_by, 0, 3);
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
+                throw;
             }
         }
 
@@ -329,13 +332,14 @@ namespace ImuLib
                     if (byte2read <= 0)
                     {
                         Debug.WriteLine(String.Format("@@@@[Serial-Read[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(buf, 0, byte2readPace)));
-                        // buf is cleared and reused right after this call, so the listener must
-                        // copy whatever it keeps before returning.
-                        ReadEvent(_sequentialId, buf, byte2readPace);
+                        // The next frame is set up first, so a listener that throws loses only
+                        // this frame. buf is cleared and reused right after this call, so the
+                        // listener must copy whatever it keeps before returning.
                         offsetIndex = 0;
-                        Array.Clear(buf, 0, buf.Length);
                         bfirst = true;
                         byte2read = 1;
+                        ReadEvent(_sequentialId, buf, byte2readPace);
+                        Array.Clear(buf, 0, buf.Length);
                     }
                     else
                     {

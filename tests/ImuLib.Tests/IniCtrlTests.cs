@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -91,8 +92,12 @@ namespace ImuLib.Tests
             IniCtrl._sectionModel.Euler = LogEnableDisableType.TypeEnable;
             ini.Save();
 
+            // Save writes '.' decimals, which read back the same under a culture with ',' decimals.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             ini = new IniCtrl();
             ini.Open(Name);
+            CultureInfo.CurrentCulture = culture;
 
             Assert.Equal("C:\\logs\\ü", IniCtrl._sectLog.FilePath);
             Assert.Equal("= a comment", IniCtrl._sectLog.Comment);
@@ -127,6 +132,7 @@ namespace ImuLib.Tests
             Assert.Equal(LogEnableDisableType.TypeDisable, IniCtrl._sectionModel.Euler);
 
             ini.Save();
+            Assert.Equal(LogEnableDisableType.TypeDisable, IniCtrl._sectionModel.Euler);
             ini = new IniCtrl();
             ini.Open(Name);
             ProductInfo.Version = 3;

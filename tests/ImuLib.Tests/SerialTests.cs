@@ -78,6 +78,19 @@ namespace ImuLib.Tests
         }
 
         [Fact]
+        public void ListenerThatThrowsLosesOnlyItsOwnFrame()
+        {
+            bool thrown = false;
+            _serial.ReadEvent += (id, msg, length) => { if (!thrown) { thrown = true; throw new InvalidOperationException(); } };
+            Connect();
+            _serial.Write(new byte[] { 0x80 | 0x7E, 0x01, 0x0D });
+            _serial.Write(new byte[] { 0x6A, 0x00, 0x0D });
+            _serial.Write(new byte[] { 0x6C, 0x00, 0x0D });
+
+            Assert.Equal(new byte[] { 0x6C, (byte)'5', (byte)'6', 0x0D }, NextFrame());
+        }
+
+        [Fact]
         public void EachBurstPacketIsOneFrameOfSensByteNum()
         {
             Connect();
