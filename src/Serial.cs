@@ -167,16 +167,15 @@ namespace ImuLib
         {
             try
             {
-                byte[] send_by = by;
-                // Overwrites the third byte of the caller's array with 13 (carriage return),
-                // because send_by is the same array. Only the first 3 bytes are sent, and a
-                // shorter array, a closed port or a timeout throws to the caller.
-                send_by[2] = 13;
+                // Overwrites the third byte of the caller's array with 13 (carriage return). Only
+                // the first 3 bytes are sent, and a shorter array, a closed port or a timeout
+                // throws to the caller.
+                by[2] = 13;
                 // One-millisecond pause before each send. WriteWaitZero is the same write without
                 // it.
                 Thread.Sleep(1);
-                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
-                _serialPort.Write(send_by, 0, 3);
+                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(by)));
+                _serialPort.Write(by, 0, 3);
             }
             catch (System.Exception)
             {
@@ -188,10 +187,9 @@ namespace ImuLib
         {
             try
             {
-                byte[] send_by = by;
-                send_by[2] = 13;
-                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
-                _serialPort.Write(send_by, 0, 3);
+                by[2] = 13;
+                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(by)));
+                _serialPort.Write(by, 0, 3);
             }
             catch (System.Exception)
             {
@@ -202,11 +200,10 @@ namespace ImuLib
         {
             try
             {
-                byte[] send_by = by;
-                send_by[2] = 13;
+                by[2] = 13;
                 Thread.Sleep(1);
-                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(send_by)));
-                _serialPort.Write(send_by, 0, 3);
+                Debug.WriteLine(String.Format("@@@@[Serial-Write[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(by)));
+                _serialPort.Write(by, 0, 3);
             }
             catch (System.Exception)
             {
@@ -278,7 +275,7 @@ namespace ImuLib
             int offsetIndex = 0;
             bool bfirst = true;
             int byte2read = 1;
-            int byte2readPace = 0;
+            int frameLength = 0;
             int readByte = 0;
 
             while (_continue)
@@ -295,9 +292,8 @@ namespace ImuLib
                     readByte = _serialPort.Read(buf, offsetIndex, byte2read);
                     if (bfirst)
                     {
-                        byte tmp = (byte)_burstAddr;
                         // AutoとNormalのアドレス判定
-                        if (buf[offsetIndex].Equals(tmp))
+                        if (buf[offsetIndex].Equals(_burstAddr))
                         {
                             // A burst frame's length includes the address byte already read.
                             byte2read = ImuCommon.SensByteNum;
@@ -325,20 +321,20 @@ namespace ImuLib
 
                         }
                         // Holds the full frame length, since byte2read counts down from here.
-                        byte2readPace = byte2read;
+                        frameLength = byte2read;
                     }
                     byte2read = byte2read - readByte;
 
                     if (byte2read <= 0)
                     {
-                        Debug.WriteLine(String.Format("@@@@[Serial-Read[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(buf, 0, byte2readPace)));
+                        Debug.WriteLine(String.Format("@@@@[Serial-Read[{0}]] bytes:{1}", _sequentialId, BitConverter.ToString(buf, 0, frameLength)));
                         // The next frame is set up first, so a listener that throws loses only
                         // this frame. buf is cleared and reused right after this call, so the
                         // listener must copy whatever it keeps before returning.
                         offsetIndex = 0;
                         bfirst = true;
                         byte2read = 1;
-                        ReadEvent(_sequentialId, buf, byte2readPace);
+                        ReadEvent(_sequentialId, buf, frameLength);
                         Array.Clear(buf, 0, buf.Length);
                     }
                     else
@@ -347,7 +343,7 @@ namespace ImuLib
                         bfirst = false;
                     }        
                 }
-                catch (System.Exception ex)
+                catch (System.Exception)
                 {
                 }
             }
