@@ -33,7 +33,7 @@ namespace ImuLib
         public string UnitEuler
         {
             get { return _unitEuler; }
-            set { _unitEuler = (value == EulerUnitType[1]) ? EulerUnitType[1] : EulerUnitType[0]; ; }
+            set { _unitEuler = (value == EulerUnitType[1]) ? EulerUnitType[1] : EulerUnitType[0]; }
         }
 
         string _unitGyro;

@@ -375,10 +375,9 @@ namespace ImuLib
             _sectDisplay.UnitEuler = str.ToString();
 
             //--- [CAL] ---
-            string _temp = string.Empty;
             // CAL is read through GetProfileString, so unlike the sections above, a missing or
             // invalid value gives Def_Cal instead of 0.
-            _temp = GetProfileString(Section.CAL, "Cal", _sectCal.Def_Cal.ToString());
+            string _temp = GetProfileString(Section.CAL, "Cal", _sectCal.Def_Cal.ToString());
             if(int.TryParse(_temp, out _tmp))
             {
                 _sectCal.Cal = _tmp;
@@ -397,8 +396,7 @@ namespace ImuLib
         private void Open_SectionModel(string _section, ref SectionModel _targetClass)
         {
             // File MODEL
-            string _temp = string.Empty;
-            _temp = GetProfileString(_section, "model", _targetClass.Def_Model);
+            string _temp = GetProfileString(_section, "model", _targetClass.Def_Model);
             _targetClass.Model = _temp;
 
             // Gyro Scalar Factor
@@ -625,9 +623,7 @@ namespace ImuLib
             //--- [SERIALS] ---
             for (int i = 0; i < _sectSerialConfig.ConnectNumber; i++)
             {
-                string k;
-                
-                k = (i + 1).ToString(_cult);
+                string k = (i + 1).ToString(_cult);
 
                 // Serial
                 WritePrivateProfileString(Section.SERIAL + k, "Connect", _sectSerial[i].Connect.ToString(_cult), _filename);

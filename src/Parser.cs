@@ -146,7 +146,7 @@ namespace ImuLib
             if (ProductInfo.ID == ImuProductID.ID_G370PDF0 || ProductInfo.ID == ImuProductID.ID_G370PDS0)
             {
                 // G370
-                if (((int)ProductInfo.Version <= 2) || (dataOutputRate == 2000f) || (dataOutputRate == 400f) || (dataOutputRate == 80f))
+                if ((ProductInfo.Version <= 2) || (dataOutputRate == 2000f) || (dataOutputRate == 400f) || (dataOutputRate == 80f))
                 {
                     // The device counter steps at the base rate, so each packet moves it by base
                     // rate / output rate. For example, 2000 / 400 gives 5 counts per packet, and
@@ -237,10 +237,10 @@ namespace ImuLib
                 if (IniCtrl._sectDisplay.UnitGyro == "rad/s")
                 {
                     // Multiplies deg/s by 2π/360. The value is still stored in the Dps fields.
-                    double s2d = (2 * Math.PI) / 360;
-                    Sens.GXDps *= s2d;
-                    Sens.GYDps *= s2d;
-                    Sens.GZDps *= s2d;
+                    double d2r = (2 * Math.PI) / 360;
+                    Sens.GXDps *= d2r;
+                    Sens.GYDps *= d2r;
+                    Sens.GZDps *= d2r;
                 }
 
                 Sens.AXmg = (Sens.AXDec) * _sfAccl * division;
@@ -297,7 +297,7 @@ namespace ImuLib
                     // A counter of zero is treated as having just wrapped past 0xFFFF. For
                     // example, with prev 65534 and deltaCount 2, the result is (65536 - 65534) / 2
                     // = 1.
-                    lostCount = ((int)0x10000 - _prevSamplingCount) / _deltaCount;
+                    lostCount = (0x10000 - _prevSamplingCount) / _deltaCount;
                 }
                 else if (Sens.SamplingCount > _prevSamplingCount)
                 {
@@ -308,7 +308,7 @@ namespace ImuLib
                     // The counter wrapped. For example, with prev 65530, now 2, and deltaCount 4,
                     // the result is (2 + 6) / 4 = 2, so one packet is lost. If the count equals
                     // the previous one, this also lands here and is treated as a full wrap.
-                    lostCount = (Sens.SamplingCount + ((int)0x10000 - _prevSamplingCount)) / _deltaCount;
+                    lostCount = (Sens.SamplingCount + (0x10000 - _prevSamplingCount)) / _deltaCount;
                 }
                 // Updated before any early return, so the next packet is always measured from this
                 // one.
@@ -540,8 +540,7 @@ namespace ImuLib
                         }
                         temp[index++] = string.Format(_cult, format, Sens.RollValue);
                         temp[index++] = string.Format(_cult, format, Sens.PitchValue);
-                        temp[index++] = string.Format(_cult, format, Sens.YawValue)
-                            ;
+                        temp[index++] = string.Format(_cult, format, Sens.YawValue);
                     }
                 }
                 if (ProductInfo.IsQuaternionOutput)
